@@ -1,0 +1,62 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using MyDrummer.Model;
+
+namespace MyDrummer.View
+{
+    public partial class DrumSet : UserControl
+    {
+        /// <summary>
+        /// The sender of Click is the chosen DrumType, not a control.
+        /// </summary>
+        public event EventHandler<MouseButtonEventArgs> Click;
+
+        public DrumSet()
+        {
+            InitializeComponent();
+            IsEnabledChanged += new DependencyPropertyChangedEventHandler(DrumSet_IsEnabledChanged);
+        }
+
+        /// <summary>
+        /// Hiding also disables the list, so it takes no taps while collapsed.
+        /// </summary>
+        void DrumSet_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            var isEnabled = (bool)e.NewValue;
+            if (isEnabled)
+            {
+                this.Visibility = Visibility.Visible;
+                DrumList.IsEnabled = true;
+            }
+            else
+            {
+                this.Visibility = Visibility.Collapsed;
+                DrumList.IsEnabled = false;
+            }
+
+        }
+
+        private void Drum_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var i = sender as Image;
+            // Tag must hold integer text or Parse throws; the number is cast to DrumType without a
+            // range check.
+            var id = int.Parse(i.Tag.ToString());
+            var d = (DrumType)id;
+
+            if (Click != null)
+                Click(d, e);
+        }
+
+        private void ImageButton_Click(object sender, MouseButtonEventArgs e)
+        {
+            var b = sender as ImageButton;
+            // DataContext must be a DrumType, or the cast throws.
+            var o = (DrumType)b.DataContext;
+            if (Click != null)
+                Click(o, e);
+        }
+    }
+}
