@@ -145,17 +145,17 @@ namespace MyDrummer.Model.Tests
             Assert.All(pattern.Beats, b => Assert.True(b.Enabled));
 
             pattern.Length = 12;
-            // 60 / 32 s of 16-bit mono 44100 Hz is 165375 bytes, rounded up to an even 165376.
-            pattern.Tempo = 32;
+            // 60 / 2400 s of 16-bit mono 44100 Hz is 2205 bytes, rounded up to an even 2206.
+            pattern.Tempo = 2400;
 
             try
             {
                 drums.Start();
 
                 var buffers = BeatBuffers(drums);
-                Assert.Equal(165376, pattern.BeatSize);
+                Assert.Equal(2206, pattern.BeatSize);
                 Assert.Equal(12, buffers.Count);
-                Assert.All(buffers, b => Assert.Equal(165376, b.Bytes.Length));
+                Assert.All(buffers, b => Assert.Equal(2206, b.Bytes.Length));
             }
             finally
             {
