@@ -1,13 +1,12 @@
 using System;
 using System.IO;
-using System.Text;
 using MyDrummer.Model;
 
 namespace MyDrummer.Model.Tests
 {
     /// <summary>
-    /// Writes the tests' own drum samples: canonical 44-byte-header 16-bit mono 44100 Hz WAV
-    /// files in a folder under the output directory, where TitleContainer finds them.
+    /// Writes the tests' own drum samples: 16-bit mono 44100 Hz WAV files, with the header from
+    /// Sample.GetWaveStream, in a folder under the output directory, where TitleContainer finds them.
     /// </summary>
     internal static class WaveFiles
     {
@@ -16,24 +15,14 @@ namespace MyDrummer.Model.Tests
             var directory = Path.Combine(AppContext.BaseDirectory, folder);
             Directory.CreateDirectory(directory);
 
-            using (var writer = new BinaryWriter(File.Create(Path.Combine(directory, drum + ".wav"))))
-            {
-                writer.Write(Encoding.ASCII.GetBytes("RIFF"));
-                writer.Write(36 + samples.Length * 2);
-                writer.Write(Encoding.ASCII.GetBytes("WAVEfmt "));
-                writer.Write(16);
-                writer.Write((short)1);
-                writer.Write((short)1);
-                writer.Write(44100);
-                writer.Write(44100 * 2);
-                writer.Write((short)2);
-                writer.Write((short)16);
-                writer.Write(Encoding.ASCII.GetBytes("data"));
-                writer.Write(samples.Length * 2);
+            Sample.GetWaveStream(samples.Length * 2, out MemoryStream stream);
+            stream.Seek(44, SeekOrigin.Begin);
+            var writer = new BinaryWriter(stream);
 
-                foreach (var sample in samples)
-                    writer.Write(sample);
-            }
+            foreach (var sample in samples)
+                writer.Write(sample);
+
+            File.WriteAllBytes(Path.Combine(directory, drum + ".wav"), stream.ToArray());
         }
     }
 }
