@@ -271,8 +271,8 @@ namespace MyDrummer
             // Load the drum sounds into memory
             if (drums == null)
             {
-                // Only runs on a fresh launch; the null check keeps a second Launching from
-                // loading the samples twice.
+                // Runs on a fresh launch and, from Activated, after tombstoning; the null check
+                // keeps the samples from being loaded twice.
                 drums = new Drums("Samples");
                 drums.LoadSample(DrumType.ClosedHiHat);
                 drums.LoadSample(DrumType.OpenHiHat);
@@ -291,8 +291,10 @@ namespace MyDrummer
         // This code will not execute when the application is first launched
         private void Application_Activated(object sender, ActivatedEventArgs e)
         {
-            // Drums is not rebuilt here, so after reactivation it still holds whatever the process
-            // kept alive.
+            // After tombstoning the process state is gone and Launching does not run, so Drums is
+            // rebuilt here as at launch.
+            if (drums == null)
+                Application_Launching(sender, null);
             OriginalIdleMode = PhoneApplicationService.Current.UserIdleDetectionMode;
         }
 

@@ -82,10 +82,11 @@ namespace MyDrummer
 
                     // The date text depends on the culture's ToString format. The first three
                     // space-separated parts are kept, for example "1/2/2012 3:04:05 PM" gives
-                    // "1/2/2012 3:04:05 PM". A format with fewer than three parts would throw.
+                    // "1/2/2012 3:04:05 PM". A format with fewer parts, such as "2.1.2012 15:04:05",
+                    // keeps them all.
                     var split = time.ToString().Split(' ');
 
-                    obj.CreationTime = string.Format("{0} {1} {2}", split[0], split[1], split[2]);
+                    obj.CreationTime = string.Join(" ", split, 0, Math.Min(3, split.Length));
 
                     obj.Type = StorageType.File;
 
@@ -122,7 +123,7 @@ namespace MyDrummer
 
                     var split = time.ToString().Split(' ');
 
-                    obj.CreationTime = string.Format("{0} {1} {2}", split[0], split[1], split[2]);
+                    obj.CreationTime = string.Join(" ", split, 0, Math.Min(3, split.Length));
 
                     obj.Type = StorageType.File;
 

@@ -102,7 +102,8 @@ namespace MyDrummer.Model
             if (!samples.ContainsKey(drum))
                 return;
 
-            samples[drum].Effect.Play();
+            // Played through the sample's own instance, so StopSamples can stop it.
+            PlaySample(drum, 1.0f);
         }
 
         public void PlaySample(DrumType drum, float volume)
@@ -111,8 +112,12 @@ namespace MyDrummer.Model
                 return;
 
             // A separate instance lets this one play at its own volume without touching the shared
-            // effect's default playback.
+            // effect's default playback. It is kept as the sample's Instance, and the one from the
+            // previous call is released.
+            if (samples[drum].Instance != null)
+                samples[drum].Instance.Dispose();
             SoundEffectInstance instance = samples[drum].Effect.CreateInstance();
+            samples[drum].Instance = instance;
             instance.Volume = volume;
             instance.Play();
         }
@@ -121,7 +126,9 @@ namespace MyDrummer.Model
         {
             foreach (KeyValuePair<DrumType, Sample> kvp in samples)
             {
-                kvp.Value.Instance.Stop();
+                // A drum that has not been played yet has no instance.
+                if (kvp.Value.Instance != null)
+                    kvp.Value.Instance.Stop();
             }
         }
 
@@ -178,7 +185,7 @@ namespace MyDrummer.Model
 
         /// <summary>
         /// A paused stream resumes where it stopped; otherwise the whole pattern is mixed and
-        /// played again from beat 0.
+        /// played again from beat 0, and a stream still playing is stopped and released first.
         /// </summary>
         public void Start()
         {
@@ -193,6 +200,8 @@ namespace MyDrummer.Model
                 Play(true);
                 return;
             }
+            Stop();
+            State = SoundState.Playing;
             Play(false);
         }
 
@@ -219,6 +228,7 @@ namespace MyDrummer.Model
             // been released.
             dynamicSound.BufferNeeded -=
                 new EventHandler<EventArgs>(dynamicSound_BufferNeeded);
+            dynamicSound.Dispose();
             dynamicSound = null;
             GC.Collect();
         }
@@ -230,6 +240,7 @@ namespace MyDrummer.Model
                 dynamicSound.Stop();
                 dynamicSound.BufferNeeded -=
                     new EventHandler<EventArgs>(dynamicSound_BufferNeeded);
+                dynamicSound.Dispose();
                 dynamicSound = null;
             }
             if (beatBuffers != null)

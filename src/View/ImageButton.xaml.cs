@@ -29,6 +29,11 @@ namespace MyDrummer.View
         public event EventHandler<MouseButtonEventArgs> PreAnimationClick;
 
         /// <summary>
+        /// The arguments of the tap that started the press animation, handed on to Click.
+        /// </summary>
+        private MouseButtonEventArgs clickArgs;
+
+        /// <summary>
         /// Provides a dependency property description for the ImageSource.
         /// Obtains the url used for the image Source.
         /// </summary>
@@ -188,6 +193,7 @@ namespace MyDrummer.View
                 // while the press animation plays.
                 if (PreAnimationClick != null)
                     PreAnimationClick(this, e);
+                clickArgs = e;
                 ClickStory.Begin();
             }
         }
@@ -211,9 +217,8 @@ namespace MyDrummer.View
 
             if (Click != null)
             {
-                // EventArgs.Empty is not a MouseButtonEventArgs, so the "as" cast yields null and
-                // Click handlers always receive null event arguments.
-                Click(this, EventArgs.Empty as MouseButtonEventArgs);
+                // Click handlers receive the arguments of the tap that started the animation.
+                Click(this, clickArgs);
             }
         }
         #endregion

@@ -71,8 +71,8 @@ namespace MyDrummer.View
         }
         
         /// <summary>
-        /// Enabling always resets the buttons to the stopped layout, whatever State holds.
-        /// Disabling also collapses the panel.
+        /// Enabling sets the buttons to the layout of the current State, as OnStatePropertyChange
+        /// does. Disabling also collapses the panel.
         /// </summary>
         void PlayerControl_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
@@ -80,9 +80,9 @@ namespace MyDrummer.View
 
             if (isEnabled)
             {
-                this.StartButton.IsEnabled = true;
-                this.PauseButton.IsEnabled = false;
-                this.StopButton.IsEnabled = false;
+                this.StartButton.IsEnabled = State != SoundState.Playing;
+                this.PauseButton.IsEnabled = State == SoundState.Playing;
+                this.StopButton.IsEnabled = State != SoundState.Stopped;
                 this.Visibility = Visibility.Visible;
             }
             else

@@ -77,7 +77,7 @@ namespace MyDrummer.Model.Tests
         }
 
         [Fact]
-        public void PauseResumesWithoutMixingAgainAndStopOrKillSoundStartOverFromBeatZero()
+        public void PauseResumesWithoutMixingAgainAndStopKillSoundOrStartWhilePlayingStartOverFromBeatZero()
         {
             WaveFiles.Write("PauseSamples", DrumType.Snare, 1000);
             var drums = new Drums("PauseSamples");
@@ -120,6 +120,14 @@ namespace MyDrummer.Model.Tests
 
                 drums.Start();
 
+                Assert.Equal(SoundState.Playing, drums.State);
+                Assert.Equal(0, drums.CurrentBeat);
+                Assert.True(Pump(() => drums.CurrentBeat == 1, 5000));
+
+                var playing = Stream(drums);
+                drums.Start();
+
+                Assert.True(playing.IsDisposed);
                 Assert.Equal(SoundState.Playing, drums.State);
                 Assert.Equal(0, drums.CurrentBeat);
                 Assert.True(Pump(() => drums.CurrentBeat == 1, 5000));
@@ -167,6 +175,12 @@ namespace MyDrummer.Model.Tests
         {
             var field = typeof(Drums).GetField("beatBuffers", BindingFlags.NonPublic | BindingFlags.Instance);
             return (List<BeatBuffer>)field.GetValue(drums);
+        }
+
+        private static DynamicSoundEffectInstance Stream(Drums drums)
+        {
+            var field = typeof(Drums).GetField("dynamicSound", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (DynamicSoundEffectInstance)field.GetValue(drums);
         }
 
         private static short[] FirstSamples(BeatBuffer buffer, int count)
