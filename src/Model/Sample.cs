@@ -52,24 +52,18 @@ namespace MyDrummer.Model
             {
                 //Riff header and stuff; see http://wiki.audacityteam.org/wiki/WAV for more information
                 Sample sample = new Sample();
-                string char4;
                 Stream stream = TitleContainer.OpenStream(filename);
                 stream.Seek(0, SeekOrigin.Begin);
                 BinaryReader r = new BinaryReader(stream);
-                int streamLength = (int)stream.Length;
 
-                char[] charArray = new char[4];
                 // The four-character chunk IDs are read only to move the reader forward; their
                 // values are never checked.
-                charArray = r.ReadChars(4);
-                char4 = new string(charArray);
+                r.ReadChars(4);
 
                 sample.RiffSize = r.ReadInt32();
 
-                charArray = r.ReadChars(4);
-                char4 = new string(charArray);
-                charArray = r.ReadChars(4);
-                char4 = new string(charArray);
+                r.ReadChars(4);
+                r.ReadChars(4);
 
                 // The fields are read in fixed order, assuming "fmt " is the first chunk and
                 // "data" follows it directly with no extra chunks.
@@ -80,8 +74,7 @@ namespace MyDrummer.Model
                 sample.AverageBytesPerSecond = r.ReadInt32();
                 sample.BlockAlign = r.ReadInt16();
                 sample.BitsPerSample = r.ReadInt16();
-                charArray = r.ReadChars(4);
-                char4 = new string(charArray);
+                r.ReadChars(4);
 
                 //Actual data
                 sample.DataSize = r.ReadInt32();
@@ -109,7 +102,7 @@ namespace MyDrummer.Model
         /// </summary>
         public static void GetWaveStream(int dataSize,out MemoryStream stream)
         {
-            System.Text.Encoding enc = System.Text.Encoding.UTF8;
+            Encoding enc = Encoding.UTF8;
             stream = new MemoryStream(new byte[dataSize + 44]);
 
             //Wav header
