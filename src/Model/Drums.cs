@@ -77,8 +77,7 @@ namespace MyDrummer.Model
             // Fills the set with the first ten DrumType values, cast from 0 to 9.
             for (int i = 0; i < 10; i++)
             {
-                DrumType dt = (DrumType)i;
-                drumSet.Add(dt);
+                drumSet.Add((DrumType)i);
             }
             State = SoundState.Stopped;
         }
@@ -87,10 +86,9 @@ namespace MyDrummer.Model
         {
             String path = String.Format("{0}\\{1}.wav",
                 this.soundPath, drumType.ToString());
-            Sample smp = Sample.Load(path);
             // Dictionary.Add throws if this drum type is already loaded, so each type may be
             // loaded only once.
-            samples.Add(drumType, smp);
+            samples.Add(drumType, Sample.Load(path));
             
             // XNA audio needs FrameworkDispatcher.Update to be pumped; calling it here keeps the
             // runtime serviced while samples are loaded.
@@ -141,7 +139,7 @@ namespace MyDrummer.Model
             IsBusy = true;
 
             dynamicSound = new DynamicSoundEffectInstance
-                (44100, AudioChannels.Mono);
+                ((int)Pattern.SAMPLE_RATE, AudioChannels.Mono);
             dynamicSound.Volume = (float)volume;
             dynamicSound.BufferNeeded +=
                 new EventHandler<EventArgs>(dynamicSound_BufferNeeded);
@@ -307,11 +305,11 @@ namespace MyDrummer.Model
             // Samplerate 44100
             // Bits per channel 16
 
-            Double baseRate = 44100.0 * 2;
-            // Seconds per beat: at 120 BPM, 60 / 120 = 0.5 s, so y = 44100 bytes.
-            Double x = 60.0 / Pattern.Tempo;
-            Double y = x * baseRate;
-            int beatSize = (int)y;
+            Double baseRate = Pattern.SAMPLE_RATE * 2;
+            // At 120 BPM, 60 / 120 = 0.5 s per beat, so bytesPerBeat = 44100.
+            Double secondsPerBeat = 60.0 / Pattern.Tempo;
+            Double bytesPerBeat = secondsPerBeat * baseRate;
+            int beatSize = (int)bytesPerBeat;
             // block align must even out
             if (beatSize % 2 == 1)
             {
@@ -391,8 +389,8 @@ namespace MyDrummer.Model
         private void AddBeat(Beat beat, long beatSize, ref MemoryStream patternStream)
         {
             // Get all valid notes only.
-            List<Note> actived = beat.Notes.Where(n => n.HasNote).ToList();
-            if (actived.Count == 0)
+            List<Note> activeNotes = beat.Notes.Where(n => n.HasNote).ToList();
+            if (activeNotes.Count == 0)
                 return;
 
             long offSet = beatSize * beat.Id;
@@ -401,7 +399,7 @@ namespace MyDrummer.Model
             BinaryReader reader = new BinaryReader(patternStream);
             BinaryWriter writer = new BinaryWriter(patternStream);
 
-            foreach (Note note in actived)
+            foreach (Note note in activeNotes)
             {
                 DrumType drum = note.Drum;
                 // Each note is mixed from the start of the beat, so notes on the same beat sound
@@ -421,23 +419,23 @@ namespace MyDrummer.Model
                     // Zero samples leave the mix as it is, so the write is skipped.
                     if (sample != 0)
                     {
-                        short attemp = 0;
+                        short mixed = 0;
                         if (pattern + sample > Int16.MaxValue)
                         {
-                            attemp = Int16.MaxValue;
+                            mixed = Int16.MaxValue;
                         }
                         else if (pattern + sample < Int16.MinValue)
                         {
-                            attemp = Int16.MinValue;
+                            mixed = Int16.MinValue;
                         }
                         else
                         {
-                            attemp = (Int16)(pattern + sample);
+                            mixed = (Int16)(pattern + sample);
                         }
                         // The read moved the position forward by 2; stepping back makes the write
                         // replace the value just read.
                         patternStream.Seek(-2, SeekOrigin.Current); // move back position.
-                        writer.Write(attemp);
+                        writer.Write(mixed);
                     }
                 }
             }

@@ -57,7 +57,7 @@ namespace MyDrummer.Model
             }
         }
 
-        // Nbr of steps per measure
+        // Bytes of PCM per beat, set when the pattern is mixed
         public int BeatSize { get; set; }
 
         // Series of beats
@@ -172,12 +172,12 @@ namespace MyDrummer.Model
 
             // Only lengths 12 and 16 are handled: beats 12 to 15 are on at 16 and off otherwise,
             // and beats below 12 are never changed.
-            bool f = (length == DEFAULT_LENGTH) ? true : false;
+            bool isFullLength = length == DEFAULT_LENGTH;
 
             // Hide suffix beats
             for (int i = 12; i < DEFAULT_LENGTH; i++)
             {
-                Beats[i].Enabled = f;
+                Beats[i].Enabled = isFullLength;
             }
         }
 

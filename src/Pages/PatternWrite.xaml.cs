@@ -80,7 +80,7 @@ namespace MyDrummer.Pages
 
             // A new pattern
             if (drums.Pattern == null)
-                drums.Pattern = new Pattern("New Pattern", 16);
+                drums.Pattern = new Pattern("New Pattern", Pattern.DEFAULT_LENGTH);
 
             // Start and run this code on the loader
             var loader = new Loader();
