@@ -11,11 +11,11 @@ namespace MyDrummer.ViewModel
     {
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            int paternLeneth = (int)value;
+            int patternLength = (int)value;
             // The parameter must be a string that parses as an int; a missing or non-numeric
             // parameter throws.
             int toggleButton = int.Parse((string)parameter);
-            return (toggleButton == paternLeneth) ? true : false;
+            return toggleButton == patternLength;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
