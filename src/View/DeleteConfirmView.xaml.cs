@@ -12,7 +12,7 @@ namespace MyDrummer.View
                 new PropertyMetadata(new PropertyChangedCallback(OnTitleTextPropertyChange)));
         /// <summary>
         /// Text shown in the second text block, under the title; the change callback copies each
-        /// new value straight into TextBlock2.
+        /// new value straight into ObjectTextBlock.
         /// </summary>
         public static readonly DependencyProperty ObjectTextProperty =
             DependencyProperty.Register("ObjectText", typeof(string), typeof(DeleteConfirmView),
@@ -32,7 +32,7 @@ namespace MyDrummer.View
         }
 
         /// <summary>
-        /// The value is pushed into TextBlock1 only on a change, so the block stays empty until
+        /// The value is pushed into TitleTextBlock only on a change, so the block stays empty until
         /// TitleText is first set.
         /// </summary>
         private static void OnTitleTextPropertyChange(DependencyObject d, 
@@ -40,7 +40,7 @@ namespace MyDrummer.View
         {
             // The property is registered on this type, so d is always a DeleteConfirmView here.
             DeleteConfirmView view = d as DeleteConfirmView;
-            view.TextBlock1.SetValue(TextBlock.TextProperty, (string)e.NewValue);
+            view.TitleTextBlock.SetValue(TextBlock.TextProperty, (string)e.NewValue);
         }
 
         public string ObjectText
@@ -53,7 +53,7 @@ namespace MyDrummer.View
             DependencyPropertyChangedEventArgs e)
         {
             DeleteConfirmView view = d as DeleteConfirmView;
-            view.TextBlock2.SetValue(TextBlock.TextProperty, (string)e.NewValue);
+            view.ObjectTextBlock.SetValue(TextBlock.TextProperty, (string)e.NewValue);
         }
 
         // Constructor
