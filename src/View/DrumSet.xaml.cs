@@ -40,23 +40,23 @@ namespace MyDrummer.View
 
         private void Drum_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var i = sender as Image;
+            var image = sender as Image;
             // Tag must hold integer text or Parse throws; the number is cast to DrumType without a
             // range check.
-            var id = int.Parse(i.Tag.ToString());
-            var d = (DrumType)id;
+            var id = int.Parse(image.Tag.ToString());
+            var drum = (DrumType)id;
 
             if (Click != null)
-                Click(d, e);
+                Click(drum, e);
         }
 
         private void ImageButton_Click(object sender, MouseButtonEventArgs e)
         {
-            var b = sender as ImageButton;
+            var button = sender as ImageButton;
             // DataContext must be a DrumType, or the cast throws.
-            var o = (DrumType)b.DataContext;
+            var drum = (DrumType)button.DataContext;
             if (Click != null)
-                Click(o, e);
+                Click(drum, e);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace MyDrummer.View
         {
             InitializeComponent();
             Enabled = true;
-            this.IsEnabledChanged += new DependencyPropertyChangedEventHandler(MyButton_IsEnabledChanged);
+            this.IsEnabledChanged += new DependencyPropertyChangedEventHandler(TitleButton_IsEnabledChanged);
         }
 
         public static readonly DependencyProperty ImageSourceProperty =
@@ -96,7 +96,7 @@ namespace MyDrummer.View
         /// <summary>
         /// Mirrors the built-in IsEnabled into Enabled so either one disables the button.
         /// </summary>
-        private void MyButton_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
+        private void TitleButton_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             Enabled = this.IsEnabled;
         }

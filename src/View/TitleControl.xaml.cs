@@ -62,14 +62,14 @@ namespace MyDrummer.View
         /// </summary>
         private void SetSize(object button)
         {
-            var sender = button as TitleButton;
+            var tappedButton = button as TitleButton;
             foreach (var listItem in ButtonList.Items)
             {
                 var item = (ListBoxItem)listItem;
                 if (item.Content is not TitleButton btn)
                     continue;
 
-                btn.Size = btn != sender ? 40 : 72;
+                btn.Size = btn != tappedButton ? 40 : 72;
             }
         }
     }
